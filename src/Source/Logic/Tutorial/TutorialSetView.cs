@@ -1,0 +1,34 @@
+#region Using Statements
+
+using GameEngine.Controls;
+
+using Microsoft.Xna.Framework;
+using TitanUI;
+#endregion
+
+namespace Cubism.Logic.Tutorial
+{
+    class TutorialSetView : TutorialTask
+    {
+        float yaw;
+        float pitch;
+
+        public TutorialSetView(Tutorial tutorial, float yaw, float pitch)
+            : base(tutorial)
+        {
+            this.yaw = yaw;
+            this.pitch = pitch;
+        }
+
+        public override void Started(Control control)
+        {
+            tutorial.PuzzleRenderer.Yaw = yaw;
+            tutorial.PuzzleRenderer.Yaw = pitch;
+        }
+
+        public override void Update(GameTime gameTime)
+        {
+            CompleteTask();
+        }
+    }
+}
