@@ -85,7 +85,7 @@ namespace Cubism.Audio
             {
                 info = new System.IO.FileInfo(file);
 
-                AddSoundEffect(info.Name.Replace(".xnb", ""), file.Replace("Content\\", "").Replace(".xnb", ""));
+                AddSoundEffect(info.Name.Replace(".xnb", ""), file.Replace("Content/", "").Replace(".xnb", ""));
 
             }
         }

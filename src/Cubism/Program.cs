@@ -12,6 +12,7 @@ namespace Cubism
         static void Main(string[] args)
         {
             using (GameForm game = new GameForm(1280, 720, false, new MainMenu(12), true, false, false)) {
+                game.Run();
             }
         }
 

@@ -107,7 +107,7 @@ namespace Cubism.GameStates
             this.gui.Fader = this.sourceGui.Fader;
             this.gui.GamePadIndexControl = (PlayerIndex)MainMenu.GamersManager.ActiveGamePad;
             this.gameSavedLabel = new Label("Font", this.gui, 0, (base.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Bottom - 40), base.Graphics.PreferredBackBufferWidth, 30, 40f, "Game saved....");
-            this.gameSavedLabel.HAlign = Label.HorizontalAlign.Center;
+            this.gameSavedLabel.HAlign = Label.HorizontalAlign.Middle;
             this.gameSavedLabel.Opacity = 0f;
             this.trialTimer = new Label("Font", this.gui, (base.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Right - 0x98), base.Graphics.GraphicsDevice.Viewport.TitleSafeArea.Top, 150, 10, 20f);
             this.trialTimer.Visible = Guide.IsTrialMode;
@@ -553,7 +553,7 @@ namespace Cubism.GameStates
         {
             if (this.GameRunning)
             {
-                if (thumbstick == GamePadThumbstick.Left)
+                if (thumbstick == GamePadThumbstick.Right)
                 {
                     if ((direction.X != 0f) || (direction.Y != 0f))
                     {
@@ -569,7 +569,7 @@ namespace Cubism.GameStates
                         this.puzzleRenderer.TurnPitch(-direction.Y * 0.05f);
                     }
                 }
-                if (thumbstick == GamePadThumbstick.Right)
+                if (thumbstick == GamePadThumbstick.Left)
                 {
                     float speed = 5f + (12f * this.gameSettings.ActiveProfile.OptionsSettings.CursorSpeed);
                     this.pointer.Position += (new Vector2(direction.X, -direction.Y) * speed);

@@ -95,6 +95,15 @@ namespace Cubism.Logic
             blocked = new Dictionary<Vector3, bool>();
         }
 
+        public PieceType(string name, float y1MinRot, float y1MaxRot, float y1MinMov, float y1MaxMov, float y2MinRot, float y2MaxRot, float y2MinMov, float y2MaxMov,
+            float y3MinRot, float y3MaxRot, float y3MinMov, float y3MaxMov, float y4MinRot, float y4MaxRot, float y4MinMov, float y4MaxMov,
+            float y5Rot, float y5Mov, float y6Rot, float y6Mov, float y7Rot, float y7Mov, float y8Rot, float y8Mov, bool singleRotAxis)
+            : this(name, y1MinRot, y1MaxRot, y1MinMov, y1MaxMov, y2MinRot, y2MaxRot, y2MinMov, y2MaxMov,
+                y3MinRot, y3MaxRot, y3MinMov, y3MaxMov, y4MinRot, y4MaxRot, y4MinMov, y4MaxMov,
+                y5Rot, y5Mov, y6Rot, y6Mov, y7Rot, y7Mov, singleRotAxis)
+        {
+        }
+
         public void Begin()
         {
             blocked.Clear();

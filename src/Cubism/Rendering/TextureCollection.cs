@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework.Graphics;
-using GameEngine.Resources.LevelFile;
 using System.IO;
 using GameEngine.ContentLoader;
 
@@ -55,7 +54,7 @@ namespace Cubism.Rendering
         {
             textures.Clear();
 
-            string p = path.Replace("Content\\", "");
+            string p = path.Replace("Content/", "");
 
             textures.Add("No texture", content.Load<Texture2D>("NoTexture"));
 

@@ -94,11 +94,11 @@ namespace Cubism.Rendering
             lastNormalTextureFile = normalTextureFile;
 
             // Load
-            if (textureFile != null && System.IO.File.Exists("Content\\" + textureFile + ".xnb"))
+            if (textureFile != null && System.IO.File.Exists("Content/" + textureFile + ".xnb"))
             {
                 texture = ((ContentManager)content).Load<TextureCube>(textureFile);
             }
-            if (!String.IsNullOrEmpty(normalTextureFile) && System.IO.File.Exists("Content\\" + normalTextureFile + ".xnb"))
+            if (!String.IsNullOrEmpty(normalTextureFile) && System.IO.File.Exists("Content/" + normalTextureFile + ".xnb"))
             {
                 normalTexture = ((ContentManager)content).Load<TextureCube>(normalTextureFile);
             }

@@ -14,12 +14,12 @@ namespace Cubism.GameStates.Screens
 
         public StartScreen(Screen screen) : base(screen)
         {
-            Design[EventType.Hidden] = new TitanUI.Animations.Animation(0.3f);
-            Design[EventType.Hidden].AddNode(new TitanUI.Animations.AnimationNode(0, new Vector2(-0.3f, 0), 0));
-            Design[EventType.Hidden].AddNode(new TitanUI.Animations.AnimationNode(1, new Vector2(0, 0), 1));
-            Design[EventType.Shown] = new TitanUI.Animations.Animation(0.3f);
-            Design[EventType.Shown].AddNode(new TitanUI.Animations.AnimationNode(0, new Vector2(0, 0), 1));
-            Design[EventType.Shown].AddNode(new TitanUI.Animations.AnimationNode(1, new Vector2(0.3f, 0), 0));
+            Design[EventType.Show] = new TitanUI.Animations.Animation(0.3f);
+            Design[EventType.Show].AddNode(new TitanUI.Animations.AnimationNode(0, new Vector2(-0.3f, 0), 0));
+            Design[EventType.Show].AddNode(new TitanUI.Animations.AnimationNode(1, new Vector2(0, 0), 1));
+            Design[EventType.Hide] = new TitanUI.Animations.Animation(0.3f);
+            Design[EventType.Hide].AddNode(new TitanUI.Animations.AnimationNode(0, new Vector2(0, 0), 1));
+            Design[EventType.Hide].AddNode(new TitanUI.Animations.AnimationNode(1, new Vector2(0.3f, 0), 0));
         }
 
         TitanUI.Button levels;

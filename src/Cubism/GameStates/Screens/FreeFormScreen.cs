@@ -74,7 +74,7 @@ namespace Cubism.GameStates.Screens
         {
             int padding = 5;
             Label label = new Label("Font", this, 0, (int)(control.Position.Y - control.Size.Y * 0.5f) + padding, (int)Size.X, padding, fontSize, text);
-            label.HAlign = Label.HorizontalAlign.Center;
+            label.HAlign = Label.HorizontalAlign.Middle;
             label.VAlign = Label.VerticalAlign.Bottom;
         }
 

@@ -12,11 +12,10 @@ using Microsoft.Xna.Framework.Media;
 
 using TitanUI;
 using TitanUI.Animations;
-using TitanUI.Themes;
 using TitanUI.Designs;
 
 using Cubism.Menus;
-using Cubism.Themes;
+using Cubism.Logic.Levels;
 using Cubism.Logic;
 
 namespace Cubism.GameStates.Screens
@@ -32,43 +31,43 @@ namespace Cubism.GameStates.Screens
 
         public LevelsScreen(Screen screen)
             : base(screen) {
-                this.Design[EventType.ShowForward] = new Animation(0.3f);
-                this.Design[EventType.ShowForward].AddNode(new AnimationNode(0, new Vector2(-0.3f, 0), 0));
-                this.Design[EventType.ShowForward].AddNode(new AnimationNode(1, new Vector2(0f, 0), 1));
+                this.Design[EventType.Show] = new Animation(0.3f);
+                this.Design[EventType.Show].AddNode(new AnimationNode(0, new Vector2(-0.3f, 0), 0));
+                this.Design[EventType.Show].AddNode(new AnimationNode(1, new Vector2(0f, 0), 1));
 
-                this.Design[EventType.ShowBackward] = new Animation(0.3f);
-                this.Design[EventType.ShowBackward].AddNode(new AnimationNode(0, new Vector2(0f, 0), 1));
-                this.Design[EventType.ShowBackward].AddNode(new AnimationNode(1, new Vector2(0.3f, 0), 0));
+                this.Design[EventType.Hide] = new Animation(0.3f);
+                this.Design[EventType.Hide].AddNode(new AnimationNode(0, new Vector2(0f, 0), 1));
+                this.Design[EventType.Hide].AddNode(new AnimationNode(1, new Vector2(0.3f, 0), 0));
 
                 notAllowedDesign = new Design();
 
                 Vector4 color1 = new Vector4(0.35f, 0.35f, 0.35f, 1);
                 Vector4 color2 = new Vector4(0.45f, 0.45f, 0.45f, 1);
 
-                notAllowedDesign[EventType.NoEvent] = new Animation(0, "Button_0");
-                notAllowedDesign[EventType.NoEvent].AddNode(new AnimationNode(0, color1));
-                notAllowedDesign[EventType.NoEvent].Nodes[0].Color = color1;
+                notAllowedDesign[EventType.Normal] = new Animation(0, "Button_0");
+                notAllowedDesign[EventType.Normal].AddNode(new AnimationNode(0, color1));
+                notAllowedDesign[EventType.Normal].Nodes[0].Color = color1;
 
                 float scale = 1.02f;
-                notAllowedDesign[EventType.MouseEnter] = new Animation(0.5f);
-                notAllowedDesign[EventType.MouseEnter].AddNode(new AnimationNode(0, new Vector2(1, 1), "Button_0"));
-                notAllowedDesign[EventType.MouseEnter].AddNode(new AnimationNode(1, new Vector2(scale, scale), "Button_1"));
-                notAllowedDesign[EventType.MouseEnter].Nodes[0].Color = color1;
-                notAllowedDesign[EventType.MouseEnter].Nodes[1].Color = color2;
+                notAllowedDesign[EventType.GainFocus] = new Animation(0.5f);
+                notAllowedDesign[EventType.GainFocus].AddNode(new AnimationNode(0, new Vector2(1, 1), "Button_0"));
+                notAllowedDesign[EventType.GainFocus].AddNode(new AnimationNode(1, new Vector2(scale, scale), "Button_1"));
+                notAllowedDesign[EventType.GainFocus].Nodes[0].Color = color1;
+                notAllowedDesign[EventType.GainFocus].Nodes[1].Color = color2;
 
-                notAllowedDesign[EventType.MouseExit] = new Animation(0.5f);
-                notAllowedDesign[EventType.MouseExit].AddNode(new AnimationNode(0, new Vector2(scale, scale), "Button_1"));
-                notAllowedDesign[EventType.MouseExit].AddNode(new AnimationNode(1, new Vector2(1, 1), "Button_0"));
-                notAllowedDesign[EventType.MouseExit].Nodes[0].Color = color2;
-                notAllowedDesign[EventType.MouseExit].Nodes[1].Color = color1;
+                notAllowedDesign[EventType.LoseFocus] = new Animation(0.5f);
+                notAllowedDesign[EventType.LoseFocus].AddNode(new AnimationNode(0, new Vector2(scale, scale), "Button_1"));
+                notAllowedDesign[EventType.LoseFocus].AddNode(new AnimationNode(1, new Vector2(1, 1), "Button_0"));
+                notAllowedDesign[EventType.LoseFocus].Nodes[0].Color = color2;
+                notAllowedDesign[EventType.LoseFocus].Nodes[1].Color = color1;
 
-                notAllowedDesign[EventType.MouseClickedByPointer] = new Animation(0.5f, "", Animation.AnimationPlayType.Loop);
-                notAllowedDesign[EventType.MouseClickedByPointer].AddNode(new AnimationNode(0, new Vector2(scale, scale), "Button_1"));
-                notAllowedDesign[EventType.MouseClickedByPointer].AddNode(new AnimationNode(0.5f, new Vector2(1, 1), "Button_1"));
-                notAllowedDesign[EventType.MouseClickedByPointer].AddNode(new AnimationNode(1, new Vector2(scale, scale), "Button_1"));
-                notAllowedDesign[EventType.MouseClickedByPointer].Nodes[0].Color = color2;
-                notAllowedDesign[EventType.MouseClickedByPointer].Nodes[1].Color = color2;
-                notAllowedDesign[EventType.MouseClickedByPointer].Nodes[2].Color = color2;
+                notAllowedDesign[EventType.Clicked] = new Animation(0.5f, "", Animation.AnimationPlayType.Loop);
+                notAllowedDesign[EventType.Clicked].AddNode(new AnimationNode(0, new Vector2(scale, scale), "Button_1"));
+                notAllowedDesign[EventType.Clicked].AddNode(new AnimationNode(0.5f, new Vector2(1, 1), "Button_1"));
+                notAllowedDesign[EventType.Clicked].AddNode(new AnimationNode(1, new Vector2(scale, scale), "Button_1"));
+                notAllowedDesign[EventType.Clicked].Nodes[0].Color = color2;
+                notAllowedDesign[EventType.Clicked].Nodes[1].Color = color2;
+                notAllowedDesign[EventType.Clicked].Nodes[2].Color = color2;
 
         }
 
@@ -111,7 +110,7 @@ namespace Cubism.GameStates.Screens
             int yOffset = -10;
             Label levelLabel = new Label("Font", this, (int)xPos, (int)(control.Position.Y - control.Size.Y * 0.5f) + yOffset,
                 (int)Size.X, yOffset, fontSize, text);
-            levelLabel.HAlign = Label.HorizontalAlign.center;
+            levelLabel.HAlign = Label.HorizontalAlign.Middle;
             levelLabel.VAlign = Label.VerticalAlign.Bottom;
         }
 

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using GameEngine.ContentLoader;
 using GameEngine;
-using TitanUI.Events;
 using GameEngine.Input;
 using Cubism.Menus;
 using Cubism.Logic;
@@ -92,7 +91,7 @@ namespace Cubism.GameStates.Screens
         (int)(control.Position.Y - control.Size.Y * 0.5f) + yMargin,
         (int)Size.X,
         yMargin, fontSize, text);
-      label.HAlign = Label.HorizontalAlign.Center;
+      label.HAlign = Label.HorizontalAlign.Middle;
       label.VAlign = Label.VerticalAlign.Bottom;
     }
 		protected override void Hidden()

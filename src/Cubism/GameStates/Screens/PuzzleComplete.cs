@@ -13,13 +13,13 @@ namespace Cubism.GameStates.Screens
 
         public PuzzleComplete(ScreenManager screenManager) : base(screenManager) 
         {
-            Design[EventType.SHOW] = new TitanUI.Animations.Animation(0.3f);
-            Design[EventType.SHOW].AddNode(new TitanUI.Animations.AnimationNode(0.0f, new Vector2(-0.3f, 0.0f), 0.0f));
-            Design[EventType.SHOW].AddNode(new TitanUI.Animations.AnimationNode(1.0f, new Vector2(0.0f, 0.0f), 1.0f));
+            Design[EventType.Show] = new TitanUI.Animations.Animation(0.3f);
+            Design[EventType.Show].AddNode(new TitanUI.Animations.AnimationNode(0.0f, new Vector2(-0.3f, 0.0f), 0.0f));
+            Design[EventType.Show].AddNode(new TitanUI.Animations.AnimationNode(1.0f, new Vector2(0.0f, 0.0f), 1.0f));
 
-            Design[EventType.HIDE] = new TitanUI.Animations.Animation(0.3f);
-            Design[EventType.HIDE].AddNode(new TitanUI.Animations.AnimationNode(0.0f, new Vector2(0.0f, 0.0f), 1.0f));
-            Design[EventType.HIDE].AddNode(new TitanUI.Animations.AnimationNode(1.0f, new Vector2(0.3f, 0.0f), 0.0f));
+            Design[EventType.Hide] = new TitanUI.Animations.Animation(0.3f);
+            Design[EventType.Hide].AddNode(new TitanUI.Animations.AnimationNode(0.0f, new Vector2(0.0f, 0.0f), 1.0f));
+            Design[EventType.Hide].AddNode(new TitanUI.Animations.AnimationNode(1.0f, new Vector2(0.3f, 0.0f), 0.0f));
         }
 
         protected override void Initialize()

@@ -22,6 +22,7 @@ using Cubism.Logic.Puzzles;
 using Cubism.Logic.Tutorial;
 using Cubism.Audio;
 using Cubism.Profiling;
+using Animations = TitanUI.Animations;
 
 namespace Cubism.GameStates
 {
@@ -138,8 +139,8 @@ namespace Cubism.GameStates
 
             this.shapeRenderer = new ShapeRenderer();
             MainMenu.shapeRendererSTATIC = this.shapeRenderer;
-            string path = "Textures\\";
-            this.textureCollection = new TextureCollection("Content\\"+path, "_thumb");
+            string path = "Textures/";
+            this.textureCollection = new TextureCollection("Content/"+path, "_thumb");
             textureCollectionSTATIC = this.textureCollection;
 
             this.gameSettings = new GameSettings();
@@ -533,7 +534,7 @@ namespace Cubism.GameStates
         private void StartGame(GameType gameType)
         {
             this.gameType = gameType;
-            this.gui.FadeOut(FadeType.Normal, Color.White, this.gui.DefaultFadeTime).Finished += new Fade.EventHandler(this.StartGame_FadeFinished);
+            this.gui.FadeOut(FadeType.Fade, Color.White, this.gui.DefaultFadeTime).Finished += new Fade.EventHandler(this.StartGame_FadeFinished);
         }
 
         private void StartGame_FadeFinished()
@@ -590,7 +591,7 @@ namespace Cubism.GameStates
             }
             else
             {
-                this.gui.FadeIn(FadeType.Normal, Color.White, this.gui.DefaultFadeTime);
+                this.gui.FadeIn(FadeType.Fade, Color.White, this.gui.DefaultFadeTime);
             }
             this.firstTime = false;
             this.gamersManager.InputManager = this.InputManager;
@@ -664,7 +665,7 @@ namespace Cubism.GameStates
             this.textureCollection.LoadContent(this.Graphics.GraphicsDevice, this.Content);
 
             audioEngine = new AudioEngine(@"Audio\Music");
-            audioEngine.AddDirectory("Content\\Audio\\SoundEffects\\");
+            audioEngine.AddDirectory("Content/Audio/SoundEffects/");
             audioEngine.LoadContent(this.Graphics.GraphicsDevice, this.Content);
 
 

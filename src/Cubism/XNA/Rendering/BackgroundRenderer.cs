@@ -151,7 +151,7 @@ namespace Cubism.Rendering
             foreach (Piece piece in puzzle.Pieces)
             {
                 piece.DisplayRotation = 0;
-                piece.Rotation = Rotation.R0;
+                piece.Rotation = 0;
                 piece.Patch = null;
             }
 

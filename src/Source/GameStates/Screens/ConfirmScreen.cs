@@ -1,7 +1,5 @@
 #region Using Statements
 using System;
-using Cubism.Animations;
-using Cubism.Controls;
 using Cubism.GameStates;
 
 using Microsoft.Xna.Framework;
@@ -10,8 +8,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using GameEngine.Animations;
-using GameEngine.Controls;
 using GameEngine.ContentLoader;
 using TitanUI;
 using TitanUI.Animations;

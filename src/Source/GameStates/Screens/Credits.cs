@@ -1,6 +1,4 @@
 #region Using Statements
-using Cubism.Animations;
-using Cubism.Controls;
 using Cubism.GameStates;
 
 using Microsoft.Xna.Framework;
@@ -9,8 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using GameEngine.Animations;
-using GameEngine.Controls;
 using GameEngine.ContentLoader;
 using TitanUI;
 using TitanUI.Animations;

@@ -1,7 +1,5 @@
 #region Using Statements
 
-using Cubism.Animations;
-using Cubism.Controls;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -10,8 +8,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
-using GameEngine.Animations;
-using GameEngine.Controls;
 using GameEngine.ContentLoader;
 using TitanUI;
 using TitanUI.Animations;

@@ -1,6 +1,5 @@
 #region Using Statements
 
-using GameEngine.Controls;
 
 using Microsoft.Xna.Framework;
 using TitanUI;

@@ -23,14 +23,14 @@ namespace Cubism.GameStates.Screens.InGame
     class GameScreen : Screen
     {
         public GameScreen(ScreenManager screenManager) : base(screenManager) {
-            this.Design[EventType.ShowForward] = new Animation(0.3f);
-            this.Design[EventType.ShowForward].AddNode(new AnimationNode(0, 0));
-            this.Design[EventType.ShowForward].AddNode(new AnimationNode(1, 1));
+            this.Design[EventType.Show] = new Animation(0.3f);
+            this.Design[EventType.Show].AddNode(new AnimationNode(0, 0));
+            this.Design[EventType.Show].AddNode(new AnimationNode(1, 1));
 
 
-            this.Design[EventType.ShowBackward] = new Animation(0.3f);
-            this.Design[EventType.ShowBackward].AddNode(new AnimationNode(0, 1));
-            this.Design[EventType.ShowBackward].AddNode(new AnimationNode(1, 0));
+            this.Design[EventType.Hide] = new Animation(0.3f);
+            this.Design[EventType.Hide].AddNode(new AnimationNode(0, 1));
+            this.Design[EventType.Hide].AddNode(new AnimationNode(1, 0));
         }
 
         public virtual void InitilizeControls() {

@@ -8,12 +8,10 @@ using Microsoft.Xna.Framework.Media;
 
 using TitanUI;
 using TitanUI.Animations;
-using TitanUI.Themes;
 using TitanUI.Designs;
 
 using GameEngine.ContentLoader;
 
-using Cubism.Themes;
 using Cubism.Logic;
 using Cubism.Cameras;
 using Cubism.Logic.Levels;
@@ -45,10 +43,10 @@ namespace Cubism.GameStates.Screens.InGame
 
         public override void InitilizeControls() {
             levelNumber = new Label("Font", this, 0, 27, (int) Size.X, 22, 22, "Level");
-            levelNumber.HAlign = Label.HorizontalAlign.center;
+            levelNumber.HAlign = Label.HorizontalAlign.Middle;
             levelNumber.VAlign = Label.VerticalAlign.Middle;
             levelName = new Label("Font", this, 0, 49, (int) Size.X, 22, 22, "Level");
-            levelName.HAlign = Label.HorizontalAlign.center;
+            levelName.HAlign = Label.HorizontalAlign.Middle;
             levelName.VAlign = Label.VerticalAlign.Middle;
         }
 

@@ -141,7 +141,7 @@ namespace Cubism.GameStates.Screens
 
             TitanUI.Label label = new TitanUI.Label("Font", this, (int)(control.Position.X - control.Size.X * 0.5f), (int)(control.Position.Y - control.Size.Y * 0.5f) + space, (int)control.Size.X, space, fontSize, text);
 
-            label.HAlign = TitanUI.Label.HorizontalAlign.Center;
+            label.HAlign = TitanUI.Label.HorizontalAlign.Middle;
             label.VAlign = TitanUI.Label.VerticalAlign.Top;
         }
 
