@@ -9,8 +9,6 @@ namespace Microsoft.Xna.Framework.Audio
 
         public static float MasterVolume { get; set; } = 1f;
 
-        public string Name { get; internal set; }
-
         public SoundEffectInstance CreateInstance()
         {
             return new SoundEffectInstance();

@@ -2,9 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Media;
 
 namespace Microsoft.Xna.Framework.Content
 {
@@ -35,14 +33,6 @@ namespace Microsoft.Xna.Framework.Content
                 if (asset is GraphicsResource)
                 {
                     ((GraphicsResource)asset).Name = name;
-                }
-                else if (asset is SoundEffect)
-                {
-                    ((SoundEffect)asset).Name = name;
-                }
-                else if (asset is Song)
-                {
-                    ((Song)asset).Name = name;
                 }
                 this.loaded[name] = asset;
             }

@@ -67,7 +67,5 @@ namespace Microsoft.Xna.Framework.Media
         private Song()
         {
         }
-
-        public string Name { get; internal set; }
     }
 }
