@@ -5,7 +5,6 @@ using System.Reflection;
 using Cubism.GameStates;
 using Cubism.Logic;
 using Cubism.Menus;
-using GameEngine;
 using GameEngine.Core;
 using GameEngine.Input;
 using Microsoft.Xna.Framework;
@@ -77,12 +76,12 @@ namespace Cubism.Tests
 
         private static List<GameState> States()
         {
-            return (List<GameState>)typeof(GameForm).GetField("states", Private).GetValue(MainMenu.FrameWorkStatic);
+            return (List<GameState>)PlayHelper.Field(MainMenu.FrameWorkStatic, "states");
         }
 
         private static GameSettings Settings()
         {
-            return (GameSettings)typeof(MainMenu).GetField("gameSettings", Private).GetValue(States()[0]);
+            return (GameSettings)PlayHelper.Field(States()[0], "gameSettings");
         }
 
         // Sets the level in Levels mode, then raises the top state's screen manager event, on the game thread (while it handles LB).
