@@ -546,6 +546,11 @@ namespace Cubism.GameStates
             this.puzzleRenderer.Render(this.puzzle, device);
             device.SetRenderTarget(0, null);
             Texture2D toolImage = renderTarget.GetTexture();
+            // The render target's texture is disposed with it: keep a copy of its pixels.
+            Color[] pixels = new Color[width * height];
+            toolImage.GetData(pixels);
+            toolImage = new Texture2D(device, width, height);
+            toolImage.SetData(pixels);
             renderTarget.Dispose();
             return toolImage;
         }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Cubism.Logic;
 using Cubism.Logic.Puzzles;
+using Cubism.Logic.Tutorial;
 using Cubism.Rendering;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -120,6 +121,9 @@ namespace Cubism.Tests
             piece.Patch = patch;
             piece.World = patch.World;
             Assert.Same(piece, puzzle.PickPiece(middle, viewport, renderer.StaticView, renderer.View, renderer.Projection));
+            // Turned twice on the patch (B B): its box is still found.
+            piece.World = Matrix.CreateRotationZ(MathHelper.Pi) * patch.World;
+            Assert.Same(piece, puzzle.PickPiece(middle, viewport, renderer.StaticView, renderer.View, renderer.Projection));
 
             // The plane is drawn over the shape: a piece on it in front of the shape is the one picked.
             Piece onPlane = puzzle.Pieces[4];
@@ -127,6 +131,29 @@ namespace Cubism.Tests
             Assert.Same(onPlane, puzzle.PickPiece(middle, viewport, renderer.StaticView, renderer.View, renderer.Projection));
 
             Assert.Null(puzzle.PickPatch(new Vector2(640, 40), viewport, renderer.View, renderer.Projection));
+        }
+
+        [Fact]
+        public void SavedPatchLoadsEnabledAndPickable()
+        {
+            MemoryStream stream = new MemoryStream();
+            new Patch(Matrix.CreateTranslation(0, 0, -2)).Save(new BinaryWriter(stream), new List<Piece>());
+            stream.Position = 0;
+            Patch loaded = new Patch();
+            loaded.Load(new BinaryReader(stream), new List<Piece>());
+
+            float distance;
+            Assert.True(loaded.Intersect(new Ray(new Vector3(0, 0, -10), Vector3.Backward), out distance));
+            Assert.Equal(8f, distance, 3);
+            Assert.Equal(8, loaded.Connected.Length);
+        }
+
+        [Fact]
+        public void TutorialSetViewTurnsTheViewToItsYawAndPitch()
+        {
+            PuzzleRenderer renderer = Renderer();
+            new TutorialSetView(new Tutorial { PuzzleRenderer = renderer }, 0.5f, 0.25f).Started(null);
+            Assert.Equal((0.5f, 0.25f), (renderer.Yaw, renderer.Pitch));
         }
 
         [Theory]

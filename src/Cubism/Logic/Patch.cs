@@ -111,6 +111,7 @@ namespace Cubism.Logic
         }
 
         internal Patch()
+            : this(Matrix.Identity)
         {
         }
 

@@ -41,7 +41,7 @@ namespace Cubism.Logic
     {
       Vector3 min = Vector3.Transform(new Vector3(-2.5f, -2.5f, -0.5f), world);
       Vector3 max = Vector3.Transform(new Vector3(2.5f, 2.5f, 0.5f), world);
-      boundingBox = new BoundingBox(min, max);
+      boundingBox = new BoundingBox(Vector3.Min(min, max), Vector3.Max(min, max));
     }
 
     BoundingBox boundingBox;

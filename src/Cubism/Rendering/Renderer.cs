@@ -126,6 +126,7 @@ namespace Cubism.Rendering
                     value = false;
                 normalTextureEnabled = value;
                 EffectParameter parameter = effect.Parameters["NormalTextureEnabled"];
+                parameter.SetValue(normalTextureEnabled);
             }
         }
 

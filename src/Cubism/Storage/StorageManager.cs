@@ -100,7 +100,7 @@ namespace Cubism.Storage
             }
             else
             {
-                if (userCancelledSelection == false)
+                if (userCancelledSelection == false && checkForNewStorage == false)
                     ShowSelection();
             }
 

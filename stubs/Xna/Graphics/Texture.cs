@@ -28,6 +28,10 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public void GetData<T>(T[] data) where T : struct
         {
+            if (this.IsDisposed)
+            {
+                throw new ObjectDisposedException("Texture2D");
+            }
             if (this.data != null)
             {
                 Array.Copy(this.data, data, Math.Min(this.data.Length, data.Length));
@@ -46,11 +50,16 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class RenderTarget2D : GraphicsResource
     {
+        private readonly Texture2D texture;
+
         public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format)
         {
             this.GraphicsDevice = graphicsDevice;
             this.Width = width;
             this.Height = height;
+            this.texture = new Texture2D(graphicsDevice, width, height);
+            // As in XNA 3.1 the texture belongs to the render target: disposing the target disposes it.
+            this.Disposing += delegate { this.texture.Dispose(); };
         }
 
         public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format, RenderTargetUsage usage)
@@ -61,10 +70,10 @@ namespace Microsoft.Xna.Framework.Graphics
         internal int Width { get; private set; }
         internal int Height { get; private set; }
 
-        // Nothing was drawn into it: a blank texture of its size.
+        // Nothing was drawn into it: a blank texture of its size, the same one each time.
         public Texture2D GetTexture()
         {
-            return new Texture2D(this.GraphicsDevice, this.Width, this.Height);
+            return this.texture;
         }
     }
 

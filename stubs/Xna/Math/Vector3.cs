@@ -60,6 +60,16 @@ namespace Microsoft.Xna.Framework
             return System.Numerics.Vector3.Dot(a.N, b.N);
         }
 
+        public static Vector3 Min(Vector3 a, Vector3 b)
+        {
+            return From(System.Numerics.Vector3.Min(a.N, b.N));
+        }
+
+        public static Vector3 Max(Vector3 a, Vector3 b)
+        {
+            return From(System.Numerics.Vector3.Max(a.N, b.N));
+        }
+
         public static void Subtract(ref Vector3 a, ref Vector3 b, out Vector3 result)
         {
             result = a - b;

@@ -22,7 +22,7 @@ namespace Cubism.Logic.Tutorial
         public override void Started(Control control)
         {
             tutorial.PuzzleRenderer.Yaw = yaw;
-            tutorial.PuzzleRenderer.Yaw = pitch;
+            tutorial.PuzzleRenderer.Pitch = pitch;
         }
 
         public override void Update(GameTime gameTime)
