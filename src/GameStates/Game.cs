@@ -2,7 +2,6 @@ namespace Cubism.GameStates
 {
     using System;
     using System.Collections.Generic;
-    using System.Runtime.CompilerServices;
     using Cubism.Cameras;
     using Cubism.GameStates.Screens;
     using Cubism.GameStates.Screens.InGame;
@@ -10,13 +9,11 @@ namespace Cubism.GameStates
     using Cubism.Logic;
     using Cubism.Rendering;
     using Cubism.Rendering.Bloom;
-    using GameEngine;
     using GameEngine.ContentLoader;
     using GameEngine.Core;
     using GameEngine.Input;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Audio;
-    using Microsoft.Xna.Framework.Content;
     using Microsoft.Xna.Framework.GamerServices;
     using Microsoft.Xna.Framework.Graphics;
     using TitanUI;
@@ -27,7 +24,7 @@ namespace Cubism.GameStates
         private TitanUI.Gui gui;
         private ScreenManager screenManager;
         private GameScreen gameScreen;
-        private PauseScreen reallyQuitScreen;
+        private PauseScreen pauseScreen;
         private PuzzleComplete puzzleCompleteScreen;
         private NagScreen nagScreen;
         private bool nagScreenShown = false;
@@ -52,7 +49,7 @@ namespace Cubism.GameStates
         private Patch lastPickedPatch;
         private bool shouldPlayPlaceSound = false;
         private bool playRotateSound = false;
-        private Piece currentPieceBla = null;
+        private Piece currentPieceValue = null;
         private Piece currentPieceLast = null;
 
         private bool GameRunning
@@ -115,7 +112,7 @@ namespace Cubism.GameStates
             this.screenManager.EventHappened += new ScreenManager.EventHandler(this.screenManager_EventHappened);
             this.screenManager.ScreenChanged += new ScreenManager.EventHandlerChanged(this.screenManager_ScreenChanged);
             MainMenu.GamersManager.TrialModeChanged += new Logic.GamersManager.TrialModeChangedEvent(GamersManager_TrialModeChanged);
-            this.reallyQuitScreen = new PauseScreen(this.screenManager);
+            this.pauseScreen = new PauseScreen(this.screenManager);
             this.puzzleCompleteScreen = new PuzzleComplete(this.screenManager);
             this.nagScreen = new NagScreen(this.screenManager);
             base.InputManager.GamePadThumbstickMoved += new InputManager.GamePadThumbstickEvent(this.InputManager_GamePadThumbstickMoved);
@@ -126,7 +123,7 @@ namespace Cubism.GameStates
             this.backgroundRenderer = MainMenu.BackgroundRendererStatic;
             this.pointer = new TitanUI.Image(this.gui, 0, 0, 72, 72);
             this.pointer.MidHandle = true;
-            this.pointer.Position = new Vector2((float)(base.Graphics.PreferredBackBufferWidth / 2), (float)(base.Graphics.PreferredBackBufferHeight / 2));
+            this.pointer.Position = new Vector2(base.Graphics.PreferredBackBufferWidth / 2, base.Graphics.PreferredBackBufferHeight / 2);
             this.level = this.gameSettings.GetLevel(this.gameType);
             this.puzzle = this.level.Puzzle;
             this.puzzleRenderer = new PuzzleRenderer(base.Graphics.PreferredBackBufferWidth, base.Graphics.PreferredBackBufferHeight, this.gameSettings.GetTexture(this.level, false), this.gameSettings.GetTexture(this.level, true), this.gameSettings.GetNormalStrength(this.level), this.level.ShowTexture);
@@ -136,7 +133,7 @@ namespace Cubism.GameStates
                 this.level.InitPuzzle(this.gameType == GameType.FreeForm);
             }
             this.puzzleRenderer.Refresh(this.puzzle);
-            GameType lastSavedGameType = this.gameType;
+            GameType requestedGameType = this.gameType;
             if (this.gameType == GameType.LoadPuzzle)
             {
                 this.puzzleRenderer.Yaw = this.puzzle.Yaw;
@@ -175,7 +172,7 @@ namespace Cubism.GameStates
                 this.puzzle.Scale = 1f;
             }
             this.CheckIntersectionPoints();
-            if (lastSavedGameType != GameType.LoadPuzzle)
+            if (requestedGameType != GameType.LoadPuzzle)
             {
                 this.ResetGame();
             }
@@ -442,7 +439,7 @@ namespace Cubism.GameStates
                             this.currentPiece = this.puzzle.PickPiece(this.pointer.Position, base.Graphics.GraphicsDevice.Viewport, this.puzzleRenderer.StaticView, this.puzzleRenderer.View, this.puzzleRenderer.Projection);
                             if (this.currentPiece != null)
                             {
-                                Vector3 vector = Vector3.Transform(new Vector3(0f, 0f, 0f), this.currentPiece.World);
+                                Vector3 piecePosition = Vector3.Transform(new Vector3(0f, 0f, 0f), this.currentPiece.World);
                                 Matrix view;
                                 if (currentPiece.Patch == null)
                                 {
@@ -452,14 +449,14 @@ namespace Cubism.GameStates
                                 {
                                     view = puzzleRenderer.View;
                                 }
-                                Vector3 vector2 = base.Graphics.GraphicsDevice.Viewport.Project(vector, puzzleRenderer.Projection, view, Matrix.Identity);
-                                this.pointer.Position = new Vector2(vector2.X, vector2.Y);
+                                Vector3 screenPosition = base.Graphics.GraphicsDevice.Viewport.Project(piecePosition, puzzleRenderer.Projection, view, Matrix.Identity);
+                                this.pointer.Position = new Vector2(screenPosition.X, screenPosition.Y);
                                 if (currentPiece.Patch != null)
                                 {
-                                    Matrix matrix = Matrix.Invert(Matrix.CreateFromYawPitchRoll(this.puzzleRenderer.Yaw, this.puzzleRenderer.Pitch, 0f));
-                                    Vector3 v = Vector3.Transform(this.currentPiece.World.Up, matrix);
-                                    float angle = -((float)Math.Atan2((double)v.X, (double)v.Y));
-                                    this.currentPiece.Rotation = (int)Math.Round((double)(angle / 1.5707964f));
+                                    Matrix inverseViewRotation = Matrix.Invert(Matrix.CreateFromYawPitchRoll(this.puzzleRenderer.Yaw, this.puzzleRenderer.Pitch, 0f));
+                                    Vector3 up = Vector3.Transform(this.currentPiece.World.Up, inverseViewRotation);
+                                    float angle = -((float)Math.Atan2(up.X, up.Y));
+                                    this.currentPiece.Rotation = (int)Math.Round(angle / MathHelper.PiOver2);
                                     this.currentPiece.ResetDisplayAngle();
                                 }
                                 MainMenu.AudioEngine.PlaySound("piece-pickup", 1f);
@@ -495,7 +492,7 @@ namespace Cubism.GameStates
                             return;
                         }
                         this.GameRunning = false;
-                        this.screenManager.GoToScreen(this.reallyQuitScreen);
+                        this.screenManager.GoToScreen(this.pauseScreen);
                         return;
 
                     case GamePadButton.X:
@@ -532,7 +529,7 @@ namespace Cubism.GameStates
             this.puzzle.Yaw = this.puzzleRenderer.Yaw;
             this.puzzle.Pitch = this.puzzleRenderer.Pitch;
             this.puzzle.Distance = this.puzzleRenderer.Distance;
-            Texture2D texture = this.CreateThumbnail(base.Graphics.GraphicsDevice, 0x40, 0x40);
+            Texture2D texture = this.CreateThumbnail(base.Graphics.GraphicsDevice, 64, 64);
             this.gameSettings.SavePuzzle(this.puzzle, texture);
             this.gameSavedLabel.Opacity = 1f;
             this.gameSavedTimer = 0.6f;
@@ -545,14 +542,14 @@ namespace Cubism.GameStates
             device.Clear(Color.TransparentWhite);
             this.puzzleRenderer.Render(this.puzzle, device);
             device.SetRenderTarget(0, null);
-            Texture2D toolImage = renderTarget.GetTexture();
+            Texture2D thumbnail = renderTarget.GetTexture();
             // The render target's texture is disposed with it: keep a copy of its pixels.
             Color[] pixels = new Color[width * height];
-            toolImage.GetData(pixels);
-            toolImage = new Texture2D(device, width, height);
-            toolImage.SetData(pixels);
+            thumbnail.GetData(pixels);
+            thumbnail = new Texture2D(device, width, height);
+            thumbnail.SetData(pixels);
             renderTarget.Dispose();
-            return toolImage;
+            return thumbnail;
         }
         private void InputManager_GamePadThumbstickMoved(GamePadThumbstick thumbstick, Vector2 direction, int gamePadIndex)
         {
@@ -604,38 +601,38 @@ namespace Cubism.GameStates
         {
             get
             {
-                return this.currentPieceBla;
+                return this.currentPieceValue;
             }
             set
             {
-                if (this.currentPieceBla != null)
+                if (this.currentPieceValue != null)
                 {
-                    this.currentPieceBla.IsActive = false;
+                    this.currentPieceValue.IsActive = false;
                 }
-                this.currentPieceBla = value;
-                if (this.currentPieceBla != null)
+                this.currentPieceValue = value;
+                if (this.currentPieceValue != null)
                 {
-                    this.currentPieceBla.IsActive = true;
+                    this.currentPieceValue.IsActive = true;
                 }
-                if (this.currentPieceBla != this.currentPieceLast)
+                if (this.currentPieceValue != this.currentPieceLast)
                 {
                     this.shouldCheckIntersectionPoints = true;
                 }
-                this.currentPieceLast = this.currentPieceBla;
+                this.currentPieceLast = this.currentPieceValue;
             }
         }
 
         private Vector3 PickPlanePos(Vector2 mousePosition, Viewport viewport, Matrix staticView, Matrix projection)
         {
             Matrix identity = Matrix.Identity;
-            Vector3 vector = viewport.Unproject(new Vector3(mousePosition, 0f), projection, staticView, identity);
-            Vector3 vector2 = viewport.Unproject(new Vector3(mousePosition, 1f), projection, staticView, identity);
-            Ray ray = new Ray(vector, vector2 - vector);
+            Vector3 nearPoint = viewport.Unproject(new Vector3(mousePosition, 0f), projection, staticView, identity);
+            Vector3 farPoint = viewport.Unproject(new Vector3(mousePosition, 1f), projection, staticView, identity);
+            Ray ray = new Ray(nearPoint, farPoint - nearPoint);
             Plane plane = new Plane(new Vector3(0f, 0f, 1f), 0f);
-            float? nullable = ray.Intersects(plane);
-            if (nullable.HasValue)
+            float? distance = ray.Intersects(plane);
+            if (distance.HasValue)
             {
-                return (ray.Position + (ray.Direction * nullable.Value));
+                return (ray.Position + (ray.Direction * distance.Value));
             }
             return new Vector3(0f, 0f, 0f);
         }
@@ -688,7 +685,7 @@ namespace Cubism.GameStates
             if (this.puzzleIsComplete)
             {
                 this.puzzleRenderer.Yaw += (float)gameTime.ElapsedGameTime.TotalSeconds;
-                this.puzzleRenderer.Pitch += ((float)(Math.Sin((double)(this.puzzleRenderer.Yaw * 1f)) * 0.95) - this.puzzleRenderer.Pitch) * 0.025f;
+                this.puzzleRenderer.Pitch += ((float)(Math.Sin(this.puzzleRenderer.Yaw * 1f) * 0.95) - this.puzzleRenderer.Pitch) * 0.025f;
                 this.puzzleRenderer.Distance += (((this.puzzle.Max - this.puzzle.Min).Length() * 1.7f) - this.puzzleRenderer.Distance) * 0.025f;
             }
             if (this.gameSavedTimer < 0f)
@@ -733,18 +730,15 @@ namespace Cubism.GameStates
                 if ((pickedPatch != null) && ((pickedPatch.Piece == null) || (pickedPatch.Piece == this.currentPiece)))
                 {
                     this.currentPiece.Patch = pickedPatch;
-                    Matrix matrix = Matrix.Invert(Matrix.CreateFromYawPitchRoll(this.puzzleRenderer.Yaw, this.puzzleRenderer.Pitch, 0f));
-                    Matrix patchWorld = pickedPatch.World;
-                    Vector3 v = Vector3.Transform(patchWorld.Up, matrix);
-                    float angle = Convert.ToSingle(Math.Atan2((double)v.X, (double)v.Y));
-                    float angleDiff = AngleHelper.AngleDiff(-angle, 1.5707964f * this.currentPiece.Rotation);
-                    angleDiff = ((float)Math.Round((double)(angleDiff / 1.5707964f))) * 1.5707964f;
-                    Matrix w = pickedPatch.World;
-                    Matrix matrix3 = Matrix.CreateFromAxisAngle(w.Forward, -angleDiff);
-                    Matrix world2 = pickedPatch.World;
-                    world2.Translation = new Vector3(0f, 0f, 0f);
-                    Matrix matrix4 = (Matrix.CreateRotationY(0f) * world2) * matrix3 * Matrix.CreateTranslation(pickedPatch.World.Translation);
-                    this.currentPiece.World = matrix4;
+                    Matrix inverseViewRotation = Matrix.Invert(Matrix.CreateFromYawPitchRoll(this.puzzleRenderer.Yaw, this.puzzleRenderer.Pitch, 0f));
+                    Vector3 up = Vector3.Transform(pickedPatch.World.Up, inverseViewRotation);
+                    float angle = Convert.ToSingle(Math.Atan2(up.X, up.Y));
+                    float angleDiff = AngleHelper.AngleDiff(-angle, MathHelper.PiOver2 * this.currentPiece.Rotation);
+                    angleDiff = ((float)Math.Round(angleDiff / MathHelper.PiOver2)) * MathHelper.PiOver2;
+                    Matrix snapRotation = Matrix.CreateFromAxisAngle(pickedPatch.World.Forward, -angleDiff);
+                    Matrix patchRotation = pickedPatch.World;
+                    patchRotation.Translation = new Vector3(0f, 0f, 0f);
+                    this.currentPiece.World = (Matrix.CreateRotationY(0f) * patchRotation) * snapRotation * Matrix.CreateTranslation(pickedPatch.World.Translation);
                     this.puzzleRenderer.Refresh(this.puzzle);
                 }
                 else
