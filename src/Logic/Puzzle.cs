@@ -253,9 +253,9 @@ namespace Cubism.Logic
             Matrix world = Matrix.Identity;
 
             // Get Mouse Ray 
-            Vector3 farMouse = viewport.Unproject(new Vector3(mousePosition, 0), projection, view, world);
-            Vector3 nearMouse = viewport.Unproject(new Vector3(mousePosition, 1), projection, view, world);
-            Ray mouseRay = new Ray(farMouse, nearMouse - farMouse);
+            Vector3 nearMouse = viewport.Unproject(new Vector3(mousePosition, 0), projection, view, world);
+            Vector3 farMouse = viewport.Unproject(new Vector3(mousePosition, 1), projection, view, world);
+            Ray mouseRay = new Ray(nearMouse, farMouse - nearMouse);
 
             List<PickedObject<Patch>> pickedObjs = new List<PickedObject<Patch>>();
             float dist;
@@ -289,9 +289,9 @@ namespace Cubism.Logic
             Matrix staticView, Matrix view, Matrix projection)
         {
             Matrix world = Matrix.Identity;
-            Vector3 farMouse = viewport.Unproject(new Vector3(mousePosition, 0), projection, staticView, world);
-            Vector3 nearMouse = viewport.Unproject(new Vector3(mousePosition, 1), projection, staticView, world);
-            Ray mouseRay = new Ray(farMouse, nearMouse - farMouse);
+            Vector3 nearMouse = viewport.Unproject(new Vector3(mousePosition, 0), projection, staticView, world);
+            Vector3 farMouse = viewport.Unproject(new Vector3(mousePosition, 1), projection, staticView, world);
+            Ray mouseRay = new Ray(nearMouse, farMouse - nearMouse);
 
             List<PickedObject<Piece>> pickedObjs = new List<PickedObject<Piece>>();
             float dist;
@@ -304,9 +304,9 @@ namespace Cubism.Logic
             }
 
             // Get Mouse Ray 
-            farMouse = viewport.Unproject(new Vector3(mousePosition, 0), projection, view, world);
-            nearMouse = viewport.Unproject(new Vector3(mousePosition, 1), projection, view, world);
-            mouseRay = new Ray(farMouse, nearMouse - farMouse);
+            nearMouse = viewport.Unproject(new Vector3(mousePosition, 0), projection, view, world);
+            farMouse = viewport.Unproject(new Vector3(mousePosition, 1), projection, view, world);
+            mouseRay = new Ray(nearMouse, farMouse - nearMouse);
 
             float dist2;
             foreach (Piece Piece in pieces)
@@ -367,7 +367,7 @@ namespace Cubism.Logic
 
             float blockRad = 5.5f * scale;
 
-            float rad2 = blockRad * blockRad;
+            float blockRad2 = blockRad * blockRad;
             float pieceRad2 = rad * rad;
 
             float border = 0;
@@ -410,7 +410,7 @@ namespace Cubism.Logic
 
                         float len2 = delta.LengthSquared();
 
-                        if (len2 < rad2)
+                        if (len2 < blockRad2)
                         {
                             if (len2 < 0.001f)
                             {
@@ -674,17 +674,17 @@ namespace Cubism.Logic
 
             for (int i = 0; i < blockPoints.Count; i++)
             {
-                bool test = false;
+                bool covered = false;
                 for (int j = 0; j < points.Count; j++)
                 {
                     if (PointsSamePosition(blockPoints[i], points[j], .01f))
                     {
-                        test = true;
+                        covered = true;
                         break;
                     }
                 }
 
-                if (!test)
+                if (!covered)
                 {
                     return false;
                 }
@@ -940,7 +940,7 @@ namespace Cubism.Logic
             puzzle.CreatePatches();
 
             // Load pieces.
-            int cpCount = file.ReadInt32();
+            int pieceCount = file.ReadInt32();
 
             if (puzzle.gameType != GameType.FreeForm)
             {
@@ -954,7 +954,7 @@ namespace Cubism.Logic
             }
             else
             {
-                for (int i = 0; i < cpCount; i++)
+                for (int i = 0; i < pieceCount; i++)
                 {
                     Piece piece = new Piece();
                     piece.Load(file, puzzle.patches, true);
