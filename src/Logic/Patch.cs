@@ -105,7 +105,7 @@ namespace Cubism.Logic
             Helpers.FileHelper.SaveMatrix(file, world);
 
             if (piece == null)
-                file.Write((int)0);
+                file.Write(0);
             else
                 file.Write(pieces.IndexOf(piece) + 1);
         }

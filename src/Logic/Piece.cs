@@ -25,10 +25,10 @@ namespace Cubism.Logic
 
     public Matrix NormalWorld
     {
-      get { return Matrix.Invert(patchWorldInv) * DisplayWorld; }
+      get { return Matrix.Invert(meshWorld) * DisplayWorld; }
     }
 
-    Matrix patchWorldInv;
+    Matrix meshWorld;
 
     Vector3 worldPosition;
     public Vector3 WorldPosition
@@ -125,15 +125,13 @@ namespace Cubism.Logic
       int length = 0;
       for (int i = 1; i <= 8; ++i)
       {
-        bool blocked = GridBlocked(cellIndex  + i);
-        if (!blocked)
+        if (!GridBlocked(cellIndex + i))
           break;
         ++length;
       }
       for (int i = 1; i <= 7; ++i)
       {
-        bool blocked = GridBlocked(cellIndex  - i);
-        if (!blocked)
+        if (!GridBlocked(cellIndex - i))
           break;
         ++length;
       }
@@ -216,8 +214,7 @@ namespace Cubism.Logic
     {
       for (int i = 0; i < grid.Length; ++i)
       {
-        bool result = GridHit(piece, i);
-        if (result)
+        if (GridHit(piece, i))
           return true;
       }
       return false;
@@ -392,19 +389,18 @@ namespace Cubism.Logic
 
       for (int i = 0; i < vert.Count; i++)
       {
-        Vector3 temp = Vector3.Transform(vert[i].Position, world);
-        temp -= textureCenter;
-        float px = Vector3.Dot(vert[i].Normal, new Vector3(0, 0, 1));
-        if (px >= 0.99f)
-          temp = new Vector3(0, 0, 0);
-        temp = Vector3.TransformNormal(temp, rotation);
-        vert[i] = new WorldVertex(vert[i].Position, temp, vert[i].Normal, vert[i].color);
+        Vector3 texCoord = Vector3.Transform(vert[i].Position, world);
+        texCoord -= textureCenter;
+        if (Vector3.Dot(vert[i].Normal, new Vector3(0, 0, 1)) >= 0.99f)
+          texCoord = new Vector3(0, 0, 0);
+        texCoord = Vector3.TransformNormal(texCoord, rotation);
+        vert[i] = new WorldVertex(vert[i].Position, texCoord, vert[i].Normal, vert[i].color);
       }
 
       this.vertices = vert.ToArray();
       indicies = ind.ToArray();
 
-      patchWorldInv = world;
+      meshWorld = world;
     }
 
     public void UpdateColor()
@@ -494,8 +490,8 @@ namespace Cubism.Logic
       {
         for (int i = 0; i < grid.Length; ++i)
           grid[i] = file.ReadBoolean();
-        Matrix mTest = Matrix.Identity;
-        CreateMesh(Vector3.Zero, ref mTest);
+        Matrix textureRotation = Matrix.Identity;
+        CreateMesh(Vector3.Zero, ref textureRotation);
       }
     }
   }
