@@ -131,14 +131,14 @@ namespace Cubism.Logic
 
                     int length = piece.GetCellLength(i);
 
-                    float temp = 0;
+                    float neighbourProb = 0;
 
                     if (length > 5)
-                        temp = nProb[5];// Use the last index if there are more than 5 neighboring cells
+                        neighbourProb = nProb[5];// Use the last index if there are more than 5 neighboring cells
                     else
-                        temp = nProb[length];// length == 0, 1, 2, 3, 4 or 5
+                        neighbourProb = nProb[length];// length == 0, 1, 2, 3, 4 or 5
 
-                    prop = probability[i] + temp; // The base properbility for each cell + the block addition if it is close to the surface
+                    prop = probability[i] + neighbourProb; // The base properbility for each cell + the block addition if it is close to the surface
 
                     if (noNeighbors)// If noNeighbors is set, and there are some neighboring cells, use a fixed probability for that cell.
                         if (length > 0)

@@ -30,10 +30,10 @@ namespace Cubism.Storage
             get { return storageDevice; }
             private set
             {
-                StorageDevice t = storageDevice;
+                StorageDevice oldDevice = storageDevice;
                 storageDevice = value;
 
-                if (storageDevice != t && storageDevice != null && storageChangedHandler != null)
+                if (storageDevice != oldDevice && storageDevice != null && storageChangedHandler != null)
                 {
                     storageChangedHandler(this);
                 }
