@@ -126,7 +126,7 @@ namespace Cubism.Logic.Profiles
         {
             try
             {
-                ISaveDevice d = MainMenu.StorageManager as ISaveDevice;
+                ISaveDevice d = MainMenu.StorageManager;
 
                 if (d != null)
                 {
@@ -177,7 +177,7 @@ namespace Cubism.Logic.Profiles
         {
             try
             {
-                ISaveDevice d = MainMenu.StorageManager as ISaveDevice;
+                ISaveDevice d = MainMenu.StorageManager;
 
                 if (d != null)
                 {
