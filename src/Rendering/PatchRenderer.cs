@@ -48,10 +48,10 @@ namespace Cubism.Rendering
                 if (!useColor)
                     color = this.color;
 
-                vertices.Add(CreateWorldVector(positions[0], ref world, ref textureCenter, ref color));
-                vertices.Add(CreateWorldVector(positions[1], ref world, ref textureCenter, ref color));
-                vertices.Add(CreateWorldVector(positions[2], ref world, ref textureCenter, ref color));
-                vertices.Add(CreateWorldVector(positions[3], ref world, ref textureCenter, ref color));
+                vertices.Add(CreateWorldVertex(positions[0], ref world, ref textureCenter, ref color));
+                vertices.Add(CreateWorldVertex(positions[1], ref world, ref textureCenter, ref color));
+                vertices.Add(CreateWorldVertex(positions[2], ref world, ref textureCenter, ref color));
+                vertices.Add(CreateWorldVertex(positions[3], ref world, ref textureCenter, ref color));
 
                 indicies.Add((short)index);
                 indicies.Add((short)(index + 1));
@@ -62,23 +62,22 @@ namespace Cubism.Rendering
                 indicies.Add((short)(index + 3));
             }
 
-            private WorldVertex CreateWorldVector(Vector3 position, ref Matrix world, ref Vector3 textureCenter, ref Color color)
+            private WorldVertex CreateWorldVertex(Vector3 position, ref Matrix world, ref Vector3 textureCenter, ref Color color)
             {
-                Vector3 v1;
-                Vector3.Transform(ref position, ref world, out v1);
+                Vector3 worldPosition;
+                Vector3.Transform(ref position, ref world, out worldPosition);
 
-                Vector3 v2;
-                Vector3 v3 = position; v3.Z -= 1;
-                Vector3.Transform(ref v3, ref world, out v2);
+                Vector3 worldInnerPosition;
+                Vector3 innerPosition = position; innerPosition.Z -= 1;
+                Vector3.Transform(ref innerPosition, ref world, out worldInnerPosition);
 
-                Vector3 v;
-                Vector3.Subtract(ref v2, ref textureCenter, out v);
+                Vector3 textureCoord;
+                Vector3.Subtract(ref worldInnerPosition, ref textureCenter, out textureCoord);
 
                 Vector3 norm;
                 Vector3.TransformNormal(ref normal, ref world, out norm);
 
-                WorldVertex wv = new WorldVertex(v1, v, norm, color);
-                return wv;
+                return new WorldVertex(worldPosition, textureCoord, norm, color);
             }
         }
 
