@@ -311,7 +311,7 @@ namespace Cubism.Rendering
 
             Color attDiffuse = new Color(diffuseColor.ToVector4() * 0.1f);
 
-            Color ambient = new Color(Color.CornflowerBlue.ToVector4() * 0.25f);
+            Color backLightColor = new Color(Color.CornflowerBlue.ToVector4() * 0.25f);
             Vector3 lightDirection = Vector3.TransformNormal(new Vector3(0f, 0f, 1f), Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(22.5f), MathHelper.ToRadians(-22.5f), 0f) * inverseRotationMatrix);
 
             Vector3 altLightDirection = Vector3.TransformNormal(new Vector3(0f, 0f, -1f), Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(22.5f), MathHelper.ToRadians(-22.5f), 0f) * inverseRotationMatrix);
@@ -332,7 +332,7 @@ namespace Cubism.Rendering
             patchRenderer.TextureEnabled = showTexture;
             patchRenderer.NormalTextureEnabled = showTexture;
             patchRenderer.UseColorTinting = showTexture;
-            patchRenderer.SetFrontLight(lightDirection, Color.White, altLightDirection, ambient, attDiffuse);
+            patchRenderer.SetFrontLight(lightDirection, Color.White, altLightDirection, backLightColor, attDiffuse);
             patchRenderer.Render(puzzle.Patches, device, Matrix.Identity, view, projection);
 
             // On Patch
@@ -340,7 +340,7 @@ namespace Cubism.Rendering
             onPatchRenderer.NormalTextureEnabled = true;
             onPatchRenderer.UseColorTinting = false;
             onPatchRenderer.DoNotRenderNormalMapOnSides = false;
-            onPatchRenderer.SetFrontLight(lightDirection, Color.White, altLightDirection, ambient, attDiffuse);
+            onPatchRenderer.SetFrontLight(lightDirection, Color.White, altLightDirection, backLightColor, attDiffuse);
             onPatchRenderer.Render(onPatches, device, Matrix.Identity, view, projection);
 
             // Intersections
