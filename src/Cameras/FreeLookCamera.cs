@@ -16,7 +16,7 @@ namespace Cubism.Cameras
         public FreeLookCamera(int width, int height)
         {
             position = new Vector3(0, 0, 25);
-            projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(75), (float)width / (float)height, 1f, 1000f);
+            projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(75), (float)width / height, 1f, 1000f);
         }
 
         public void Update(GameTime gameTime)

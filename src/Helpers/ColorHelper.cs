@@ -13,8 +13,7 @@ namespace Cubism.Helpers
         public static Color RandomColor(Random rnd, double probabilityForTrueRandomColor)
         {
             Color result;
-            double n = rnd.NextDouble();
-            if (n < probabilityForTrueRandomColor)
+            if (rnd.NextDouble() < probabilityForTrueRandomColor)
             {
                 result = new Color(new Vector3((float)rnd.NextDouble(), (float)rnd.NextDouble(), (float)rnd.NextDouble()));
             }

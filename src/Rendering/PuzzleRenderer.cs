@@ -56,7 +56,7 @@ namespace Cubism.Rendering
             this.showTexture = showTexture;
 
             // Set projection variable
-            projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(75), (float)screenWidth / (float)screenHeight, 1f, 1000f);
+            projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(75), (float)screenWidth / screenHeight, 1f, 1000f);
 
             // Create piece renderers
             onPatchRenderer = new PieceRenderer();

@@ -125,8 +125,7 @@ namespace Cubism.Rendering
                 if (!normalTextureIsValid)
                     value = false;
                 normalTextureEnabled = value;
-                EffectParameter parameter = effect.Parameters["NormalTextureEnabled"];
-                parameter.SetValue(normalTextureEnabled);
+                effect.Parameters["NormalTextureEnabled"].SetValue(normalTextureEnabled);
             }
         }
 
