@@ -78,13 +78,13 @@ namespace Cubism.GameStates.Screens
             text.HAlign = Label.HorizontalAlign.Middle;
             text.VAlign = Label.VerticalAlign.Middle;
 
-            int w1 = (int)(Size.X / 3);
-            int h1 = (int)(Size.Y / 4) * 3;
-            button1 = new Button("Button", this, w1, h1, 200, 50, "Font", buttonText1, 30f);
+            int x = (int)(Size.X / 3);
+            int y = (int)(Size.Y / 4) * 3;
+            button1 = new Button("Button", this, x, y, 200, 50, "Font", buttonText1, 30f);
             button1.MidHandle = true;
             button1.Click += new EventButton(button1_Click);
 
-            button2 = new Button("Button", this, w1 * 2, h1, 200, 50, "Font", buttonText2, 30f);
+            button2 = new Button("Button", this, x * 2, y, 200, 50, "Font", buttonText2, 30f);
             button2.MidHandle = true;
             button2.Click += new EventButton(button2_Click);
 

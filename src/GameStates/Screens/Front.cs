@@ -36,21 +36,21 @@ namespace Cubism.GameStates.Screens
 
         protected override void Initialize()
         {
-            int startX = (int)(gui.Size.Y / 2 - 150f) + 100;
+            int startY = (int)(gui.Size.Y / 2 - 150f) + 100;
 
-            start = new Button("Button", this, (int)Size.X / 2, startX, 250, 75, "Font", "Start", 40);
+            start = new Button("Button", this, (int)Size.X / 2, startY, 250, 75, "Font", "Start", 40);
             start.MidHandle = true;
             start.Click += new EventButton(start_Click);
 
-            options = new Button("Button", this, (int)Size.X / 2, startX + 100, 250, 75, "Font", "Options", 35);
+            options = new Button("Button", this, (int)Size.X / 2, startY + 100, 250, 75, "Font", "Options", 35);
             options.MidHandle = true;
             options.Click += new EventButton(options_Click);
 
-            credits = new Button("Button", this, (int)Size.X / 2, startX + 200, 250, 75, "Font", "Credits", 35);
+            credits = new Button("Button", this, (int)Size.X / 2, startY + 200, 250, 75, "Font", "Credits", 35);
             credits.MidHandle = true;
             credits.Click += new EventButton(credits_Click);
 
-            exit = new Button("Button", this, (int)Size.X / 2, startX+300, 250, 75, "Font", "Exit", 40);
+            exit = new Button("Button", this, (int)Size.X / 2, startY+300, 250, 75, "Font", "Exit", 40);
             exit.MidHandle = true;
             exit.Click += new EventButton(exit_Click);
 
