@@ -77,7 +77,7 @@ namespace Cubism.GameStates.Screens
             levelSelector = new ListSelector<int>("Background", this, (int)Size.X / 2, (int)Size.Y / 2, 600, 600);
             levelSelector.MidHandle = true;
             levelSelector.CenterItems = true;
-            levelSelector.ItemSelected += new ListSelector<int>.ItemSelectedEvent(puzzleSelector_ItemSelected);
+            levelSelector.ItemSelected += new ListSelector<int>.ItemSelectedEvent(levelSelector_ItemSelected);
             levelSelector.TextMove = 50;
 
             levelSelector.ClearItems();
@@ -97,7 +97,7 @@ namespace Cubism.GameStates.Screens
             }
         }
 
-        void puzzleSelector_ItemSelected(int item) {
+        void levelSelector_ItemSelected(int item) {
             if (IsLevelNoAllowed(item)) {
                 GameSettings settings = Parent.Data as GameSettings;
                 settings[GameType.Levels].Level = item;

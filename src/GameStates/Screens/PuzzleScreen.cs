@@ -95,7 +95,7 @@ namespace Cubism.GameStates.Screens
             puzzleSelectorScreen.ItemSelected += puzzleSelector_ItemSelected;
 
             textureSelectorScreen = new TextureSelector(this);
-            textureSelectorScreen.ItemSelected += textureSelector2_ItemSelected;
+            textureSelectorScreen.ItemSelected += textureSelectorScreen_ItemSelected;
 
             DefaultActiveControl = start;
        }
@@ -145,13 +145,13 @@ namespace Cubism.GameStates.Screens
             label.VAlign = TitanUI.Label.VerticalAlign.Top;
         }
 
-        void level_ValueChanged(SimpleNumeric integer, decimal value)
+        void level_ValueChanged(SimpleNumeric numeric, decimal value)
         {
             GameSettings settings = Parent.Data as GameSettings;
             settings[GameType.Puzzle].Level = (int)value;
         }
 
-        void textureSelector2_ItemSelected(int selected)
+        void textureSelectorScreen_ItemSelected(int selected)
         {
             GameSettings settings = Parent.Data as GameSettings;
             settings[GameType.Puzzle].Texture = selected;

@@ -51,7 +51,7 @@ namespace Cubism.GameStates.Screens
         {
             textureSelector = new Menus.ListSelector<int>("Background", this, (int)Size.X / 2, (int)Size.Y / 2, 600, 600);
             textureSelector.MidHandle = true;
-            textureSelector.ItemSelected += puzzleSelector_ItemSelected;
+            textureSelector.ItemSelected += textureSelector_ItemSelected;
         }
 
         public delegate void ItemSelectedEventHandler(int selected);
@@ -62,7 +62,7 @@ namespace Cubism.GameStates.Screens
         /// Fired when an item is selected in the texture list
         /// </summary>
         /// <param name="item"></param>
-        private void puzzleSelector_ItemSelected(int item)
+        private void textureSelector_ItemSelected(int item)
         {
             if (itemSelected != null)
                 itemSelected(item);
