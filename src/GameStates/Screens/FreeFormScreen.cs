@@ -155,7 +155,7 @@ namespace Cubism.GameStates.Screens
             eye = Vector3.Transform(eye, Matrix.CreateRotationY(time));
 
             Matrix view = Matrix.CreateLookAt(eye, puzz.Center, Vector3.Up);
-            Matrix projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(30.0f), (float)1, 1f, 1000.0f);
+            Matrix projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(30.0f), 1f, 1f, 1000.0f);
 
             device.RenderState.DepthBufferEnable = true;
             device.RenderState.DepthBufferWriteEnable = true;

@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using GameEngine.ContentLoader;
-using ContentManager = Microsoft.Xna.Framework.Content.ContentManager;
 using TitanUI;
 using TitanUI.Animations;
 #endregion
