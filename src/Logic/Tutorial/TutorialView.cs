@@ -8,10 +8,10 @@ namespace Cubism.Logic.Tutorial
     {
         public TutorialView(Tutorial tutorial, string text, float fontSize)
             : base(tutorial, text, fontSize) {
-                Completed += new CompleteEvent(TutorialCursor_Completed);
+                Completed += new CompleteEvent(TutorialView_Completed);
         }
 
-        void TutorialCursor_Completed(TutorialTask task) {
+        void TutorialView_Completed(TutorialTask task) {
             tutorial.Pointer.Data = null;
             foreach (Piece p in tutorial.Puzzle.Pieces) {
                 p.Enabled = true;
