@@ -65,25 +65,25 @@ namespace Cubism.Logic.Tutorial
         public override void Started(Control control)
         {
             Vector2 center = control.Size * 0.5f;
-            Vector2 center2 = GetCoord();
+            Vector2 target = GetCoord();
 
-            Vector2 diff = center2 - center;
+            Vector2 diff = target - center;
             diff.Normalize();
 
-            Vector2 center3 = center2 + diff * size;
+            Vector2 labelCenter = target + diff * size;
 
-            if (center3.X > control.Size.X || center3.X < 0)
-                center3.X = center3.X + (center2.X - center3.X) * 2;
-            if (center3.Y > control.Size.Y || center3.Y < 0)
-                center3.Y = center3.Y + (center2.Y - center3.Y) * 2;
+            if (labelCenter.X > control.Size.X || labelCenter.X < 0)
+                labelCenter.X = labelCenter.X + (target.X - labelCenter.X) * 2;
+            if (labelCenter.Y > control.Size.Y || labelCenter.Y < 0)
+                labelCenter.Y = labelCenter.Y + (target.Y - labelCenter.Y) * 2;
 
-            diff = center3 - center2;
-            line = new Image("Trans", control, (int)center3.X, (int)center3.Y, (int)size, 2);
+            diff = labelCenter - target;
+            line = new Image("Trans", control, (int)labelCenter.X, (int)labelCenter.Y, (int)size, 2);
             line.Handle = new Vector2(0, 1);
             line.Rotation = (float)Math.Atan2(-diff.Y, -diff.X);
             line.Color = new Vector4(0, 0, 0, 1);
 
-            label = new Label("Font", control, (int)center3.X, (int)center3.Y, (int)(control.Size.X * 0.85f), 20, fontSize, text);
+            label = new Label("Font", control, (int)labelCenter.X, (int)labelCenter.Y, (int)(control.Size.X * 0.85f), 20, fontSize, text);
             label.HAlign = Label.HorizontalAlign.Middle;
             label.VAlign = Label.VerticalAlign.Middle;
             label.MidHandle = true;
