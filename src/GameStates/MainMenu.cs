@@ -160,27 +160,27 @@ namespace Cubism.GameStates
                 this.gameSettings.Addtexture(name, path + name, path + name + "_normal",shading);
             }
 
-            this.gameSettings.PieceTypes.Add(new PieceType("Irregular", y1MinRot:  10, y1MaxRot:  400, y1MinMov:  400, y1MaxMov:  400, 
-                                                             y2MinRot: 10, y2MaxRot: 400, y2MinMov:  400, y2MaxMov:  400, 
-                                                             y3MinRot: 10, y3MaxRot: 400, y3MinMov:  400, y3MaxMov:  400, 
-                                                             y4MinRot: 10, y4MaxRot: 400, y4MinMov:  400, y4MaxMov:  400, 
-                                                             y5Rot: 0,     y5Mov: 0, y6Rot: 0, y6Mov: 0, 
-                                                             y7Rot: 0,     y7Mov: 0, y8Rot: 0, y8Mov: 0, 
-                                                             singleRotAxis: false));
-            this.gameSettings.PieceTypes.Add(new PieceType("Regular", y1MinRot:    10, y1MaxRot:    4000, y1MinMov:    50000, y1MaxMov:    4000, 
-                                                             y2MinRot: 10, y2MaxRot: 4000, y2MinMov:    50000, y2MaxMov: 4000, 
-                                                             y3MinRot: 10, y3MaxRot: 4000, y3MinMov:    50000, y3MaxMov: 4000, 
-                                                             y4MinRot: 10, y4MaxRot: 4000, y4MinMov:    50000, y4MaxMov: 4000, 
-                                                             y5Rot: 1000,   y5Mov: 500, y6Rot: 20, y6Mov: 10, 
-                                                             y7Rot:    5,      y7Mov:       2, y8Rot: 0,  y8Mov: 0, 
-                                                             singleRotAxis: true));
-            this.gameSettings.PieceTypes.Add(new PieceType("Hybrid", y1MinRot:    10, y1MaxRot:    400, y1MinMov:     2000, y1MaxMov:    400, 
-                                                             y2MinRot: 10, y2MaxRot: 400, y2MinMov:    2000, y2MaxMov: 400, 
-                                                             y3MinRot: 10, y3MaxRot: 400, y3MinMov:    2000, y3MaxMov: 400, 
-                                                             y4MinRot: 10, y4MaxRot: 400, y4MinMov:    2000, y4MaxMov: 400, 
-                                                             y5Rot: 7000,   y5Mov: 5000, y6Rot: 100, y6Mov: 50, 
-                                                             y7Rot:    5,      y7Mov:       2, y8Rot: 0,  y8Mov: 0, 
-                                                             singleRotAxis: false));
+            this.gameSettings.PieceTypes.Add(new PieceType("Irregular", p0:  10, p1:  400, p2:  400, p3:  400, 
+                                                             p4: 10, p5: 400, p6:  400, p7:  400, 
+                                                             p8: 10, p9: 400, p10:  400, p11:  400, 
+                                                             p12: 10, p13: 400, p14:  400, p15:  400, 
+                                                             n0: 0,     n1: 0, n2: 0, n3: 0, 
+                                                             n4: 0,     n5: 0, n6: 0, n7: 0, 
+                                                             noNeighbors: false));
+            this.gameSettings.PieceTypes.Add(new PieceType("Regular", p0:    10, p1:    4000, p2:    50000, p3:    4000, 
+                                                             p4: 10, p5: 4000, p6:    50000, p7: 4000, 
+                                                             p8: 10, p9: 4000, p10:    50000, p11: 4000, 
+                                                             p12: 10, p13: 4000, p14:    50000, p15: 4000, 
+                                                             n0: 1000,   n1: 500, n2: 20, n3: 10, 
+                                                             n4:    5,      n5:       2, n6: 0,  n7: 0, 
+                                                             noNeighbors: true));
+            this.gameSettings.PieceTypes.Add(new PieceType("Hybrid", p0:    10, p1:    400, p2:     2000, p3:    400, 
+                                                             p4: 10, p5: 400, p6:    2000, p7: 400, 
+                                                             p8: 10, p9: 400, p10:    2000, p11: 400, 
+                                                             p12: 10, p13: 400, p14:    2000, p15: 400, 
+                                                             n0: 7000,   n1: 5000, n2: 100, n3: 50, 
+                                                             n4:    5,      n5:       2, n6: 0,  n7: 0, 
+                                                             noNeighbors: false));
             
             this.gameSettings.Puzzles.Add(new Cube(1, 1, 1));
             this.gameSettings.Puzzles.Add(new Cube(1, 2, 1));

@@ -95,12 +95,12 @@ namespace Cubism.Logic
             blocked = new Dictionary<Vector3, bool>();
         }
 
-        public PieceType(string name, float y1MinRot, float y1MaxRot, float y1MinMov, float y1MaxMov, float y2MinRot, float y2MaxRot, float y2MinMov, float y2MaxMov,
-            float y3MinRot, float y3MaxRot, float y3MinMov, float y3MaxMov, float y4MinRot, float y4MaxRot, float y4MinMov, float y4MaxMov,
-            float y5Rot, float y5Mov, float y6Rot, float y6Mov, float y7Rot, float y7Mov, float y8Rot, float y8Mov, bool singleRotAxis)
-            : this(name, y1MinRot, y1MaxRot, y1MinMov, y1MaxMov, y2MinRot, y2MaxRot, y2MinMov, y2MaxMov,
-                y3MinRot, y3MaxRot, y3MinMov, y3MaxMov, y4MinRot, y4MaxRot, y4MinMov, y4MaxMov,
-                y5Rot, y5Mov, y6Rot, y6Mov, y7Rot, y7Mov, singleRotAxis)
+        public PieceType(string name, float p0, float p1, float p2, float p3, float p4, float p5, float p6, float p7,
+            float p8, float p9, float p10, float p11, float p12, float p13, float p14, float p15,
+            float n0, float n1, float n2, float n3, float n4, float n5, float n6, float n7, bool noNeighbors)
+            : this(name, p0, p1, p2, p3, p4, p5, p6, p7,
+                p8, p9, p10, p11, p12, p13, p14, p15,
+                n0, n1, n2, n3, n4, n5, noNeighbors)
         {
         }
 
