@@ -130,7 +130,7 @@ namespace Cubism.Audio
 
         private void StartMusic()
         {
-            if (MediaPlayer.GameHasControl)
+            if (MediaPlayer.GameHasControl && MediaPlayer.Volume > 0.0f)
             {
                 switch (MediaPlayer.State)
                 {

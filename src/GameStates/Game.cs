@@ -648,6 +648,12 @@ namespace Cubism.GameStates
         {
             this.puzzleRenderer.UnloadContent();
             this.bloomRenderer.UnloadContent();
+            MainMenu.GamersManager.ActiveGamePadChanged -= new Logic.GamersManager.ActiveGamePadEvent(GamersManager_ActiveGamePadChanged);
+            MainMenu.GamersManager.TrialModeChanged -= new Logic.GamersManager.TrialModeChangedEvent(GamersManager_TrialModeChanged);
+            if (this.rotateSound != null)
+            {
+                this.rotateSound.Stop(true);
+            }
         }
         public override void Render(GraphicsDevice device, GameTime gameTime)
         {

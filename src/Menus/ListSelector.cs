@@ -160,7 +160,7 @@ namespace Cubism.Menus
 
                 if (x > Size.X - initngX - (sizes[i].X + marginX) || centerItems)
                 {
-                    x = initngX;
+                    x = initngX + (int)offset.X;
                     y += rowMax + marginY;
                 }
 

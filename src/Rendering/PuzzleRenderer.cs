@@ -379,7 +379,7 @@ namespace Cubism.Rendering
                 minPosition = new Vector2(device.Viewport.TitleSafeArea.Left, device.Viewport.TitleSafeArea.Top);
 
             Vector2 maxPosition;
-            if (device.Viewport.Width == device.Viewport.TitleSafeArea.Right)
+            if (device.Viewport.X + device.Viewport.Width == device.Viewport.TitleSafeArea.Right)
                 maxPosition = new Vector2(device.Viewport.TitleSafeArea.Right - size, device.Viewport.TitleSafeArea.Bottom - size);
             else
                 maxPosition = new Vector2(device.Viewport.TitleSafeArea.Right, device.Viewport.TitleSafeArea.Bottom);

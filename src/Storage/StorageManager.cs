@@ -122,7 +122,7 @@ namespace Cubism.Storage
                     }
                     catch (Exception)
                     {
-                        
+                        storageContainer = null;
                     }
                 }
                 else

@@ -2,7 +2,9 @@ using System;
 using System.Linq;
 using Cubism.Logic;
 using Cubism.Logic.Profiles;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Media;
 using Xunit;
 
 namespace Cubism.Tests
@@ -49,6 +51,23 @@ namespace Cubism.Tests
         }
 
         [Fact]
+        public void MusicTurnedDownToNothingStaysPausedAfterARestart()
+        {
+            string home;
+            using (GameRunner game = new GameRunner())
+            {
+                home = game.Home;
+                Profile profile = new Profile("Guest", false, ControllerSensitivity.Low);
+                profile.OptionsSettings.MusicVolume = 0f;
+                Assert.True(profile.Save("Guest.profile"));
+            }
+            using (GameRunner game = new GameRunner(home))
+            {
+                Assert.NotEqual(MediaState.Playing, MediaPlayer.State);
+            }
+        }
+
+        [Fact]
         public void CreditsShowAndBGoesBack()
         {
             using (GameRunner game = new GameRunner())
@@ -86,6 +105,7 @@ namespace Cubism.Tests
             using (GameRunner game = new GameRunner(HomeWithLevelReached(1)))
             {
                 game.Do("a", "a", "down", "a", "wait 30");
+                Cubism.GameStates.Game played = PlayHelper.Game;
                 string screen = game.Do("start");
                 Assert.True(Focused(screen, "Resume"));
                 Assert.Contains("text \"Save\"", screen);
@@ -97,6 +117,12 @@ namespace Cubism.Tests
                 screen = game.Do("down", "down", "a", "wait 30");
                 Assert.DoesNotContain("text \"Paused\"", screen);
                 Assert.True(Focused(screen, "Level 1"));
+                Assert.Equal(SoundState.Stopped, ((SoundEffectInstance)PlayHelper.Field(played, "rotateSound")).State);
+                foreach (string gamersEvent in new[] { "TrialModeChanged", "ActiveGamePadChanged" })
+                {
+                    Delegate handlers = (Delegate)PlayHelper.Field(Cubism.GameStates.MainMenu.GamersManager, gamersEvent);
+                    Assert.DoesNotContain(played, handlers.GetInvocationList().Select(d => d.Target));
+                }
             }
         }
 
