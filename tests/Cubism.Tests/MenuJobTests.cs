@@ -18,16 +18,22 @@ namespace Cubism.Tests
             return i > 0 && lines[i - 1].StartsWith("texture Gui/Button_1 ");
         }
 
-        // A home whose Guest profile has reached the given level (saved through the game's Profile).
-        private static string HomeWithLevelReached(int level)
+        // A home whose Guest profile has the given change (saved through the game's Profile).
+        private static string HomeWithProfile(Action<Profile> change)
         {
             using (GameRunner game = new GameRunner())
             {
                 Profile profile = new Profile("Guest", false, ControllerSensitivity.Low);
-                profile[GameType.Levels].Puzzle = level;
+                change(profile);
                 Assert.True(profile.Save("Guest.profile"));
                 return game.Home;
             }
+        }
+
+        // A home whose Guest profile has reached the given level.
+        private static string HomeWithLevelReached(int level)
+        {
+            return HomeWithProfile(profile => profile[GameType.Levels].Puzzle = level);
         }
 
         [Fact]
@@ -53,15 +59,7 @@ namespace Cubism.Tests
         [Fact]
         public void MusicTurnedDownToNothingStaysPausedAfterARestart()
         {
-            string home;
-            using (GameRunner game = new GameRunner())
-            {
-                home = game.Home;
-                Profile profile = new Profile("Guest", false, ControllerSensitivity.Low);
-                profile.OptionsSettings.MusicVolume = 0f;
-                Assert.True(profile.Save("Guest.profile"));
-            }
-            using (GameRunner game = new GameRunner(home))
+            using (GameRunner game = new GameRunner(HomeWithProfile(profile => profile.OptionsSettings.MusicVolume = 0f)))
             {
                 Assert.NotEqual(MediaState.Playing, MediaPlayer.State);
             }
